@@ -1,0 +1,10 @@
+namespace SyreTor.Models.Recurrency.Fluent
+{
+    public interface IOccurenceGenerator
+    {
+        /// <summary>
+        /// Ends a count-bounded chain and builds the resulting Recurrence.
+        /// </summary>
+        Recurrence Occurences();
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyreTor.Models.Recurrency.Fluent
+{
+    public interface IWeeklyIntervalFinalizer
+    {
+        /// <summary>
+        /// Completes InEvery(n) so the chain reads as "every n weeks".
+        /// </summary>
+        IRecurrenceBoundsSpecifier Weeks();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Tallerel.Utils
+{
+    public enum CircuitBreakerStateEnum
+    {
+        Closed,
+        Open,
+        HalfOpen
+    }
+}
