@@ -369,6 +369,15 @@ namespace System
             return new Date(dateTime);
         }
 
+        /// <summary>
+        /// The next such day strictly after the given one, at the same time of day.
+        /// </summary>
+        public static DateTime Next(this DateTime dateTime, DayOfWeek dayOfWeek)
+        {
+            var days = ((int)dayOfWeek - (int)dateTime.DayOfWeek + 7) % 7;
+            return dateTime.AddDays(days == 0 ? 7 : days);
+        }
+
         public static DateTime ToSqlUniversalTime(this DateTime dateTime)
         {
             var utc = dateTime.Kind != DateTimeKind.Utc ? dateTime.ToUniversalTime() : dateTime;

@@ -213,9 +213,9 @@ namespace System
 
             if (result.Millisecond != 0)
             {
-                // Transition times are often stored as 23:59:59.999. This adds the time of day a
-                // second time plus 1 ms, which rolls the result over to the following midnight.
-                result = result.Add(rule.DaylightTransitionStart.TimeOfDay.TimeOfDay).AddMilliseconds(1.0);
+                // Transition times are often stored as 23:59:59.999. Adding 1 ms rolls the result
+                // over to the following midnight.
+                result = result.AddMilliseconds(1.0);
             }
 
             return result;

@@ -80,7 +80,7 @@ namespace Tallerel
       words = words.Select(n => n.Length >= 2 ? char.ToUpper(n[0]) + n.Substring(1) : n).ToArray();
 
       // Display name starts with LastName, Delimited-by-comma-mode? - Move LastName (At 0) to the end.
-      if (words[0].EndsWith(','))
+      if (words[0].EndsWith(","))
       {
         // "Smith, John" becomes ["John", "Smith"]: the comma is removed and the word moves to the
         // end.

@@ -17,6 +17,20 @@ namespace QuabeLio.Descriptors
 		RecursYearNth,
 	}
 
+	[Flags]
+	[Serializable]
+	public enum DaysOfWeek
+	{
+		None = 0,
+		Sunday = 1,
+		Monday = 2,
+		Tuesday = 4,
+		Wednesday = 8,
+		Thursday = 16,
+		Friday = 32,
+		Saturday = 64
+	}
+
 	[Serializable]
 	public enum SyncAction
 	{

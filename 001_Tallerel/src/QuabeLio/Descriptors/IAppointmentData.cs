@@ -1,3 +1,4 @@
+using System;
 using QuabeLio.Descriptors;
 
 namespace QuabeLio.Descriptors

@@ -1,4 +1,5 @@
 using System;
+using System.Data.Linq;
 using System.Linq;
 
 namespace SyreTor.Commons

@@ -1,10 +1,11 @@
 using System;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using IO = System.IO;
 
 namespace Tallerel.Utils
 {
+    using IO = System.IO;
+
     public class BinaryStorage<T>
     {
         private readonly string ApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);

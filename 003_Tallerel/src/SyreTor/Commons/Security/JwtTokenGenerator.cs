@@ -2,7 +2,7 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using Microsoft.IdentityModel.Tokens;
-using SyreTor.Commons.Interfaces;
+using SyreTor.Commons;
 
 namespace SyreTor.Commons.Security
 {

@@ -1,3 +1,4 @@
+using System;
 namespace SyreTor.Models.Recurrency
 {
     /// <summary>

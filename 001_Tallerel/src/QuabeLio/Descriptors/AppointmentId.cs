@@ -1,0 +1,6 @@
+namespace QuabeLio.Descriptors
+{
+	public class AppointmentId
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace QuabeLio.Descriptors
+{
+	[Serializable]
+	public class SyncRequest
+	{
+	}
+}

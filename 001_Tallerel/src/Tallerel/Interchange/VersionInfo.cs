@@ -1,0 +1,9 @@
+using System;
+
+namespace Tallerel.Interchange
+{
+	[Serializable]
+	public class VersionInfo
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace SyreTor
+{
+    public class BatchUpdate
+    {
+    }
+}

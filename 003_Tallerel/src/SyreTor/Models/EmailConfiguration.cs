@@ -1,0 +1,6 @@
+namespace SyreTor.Models
+{
+    public class EmailConfiguration
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SyreTor.Models.Events
+{
+    public interface IDomainEvent
+    {
+    }
+}

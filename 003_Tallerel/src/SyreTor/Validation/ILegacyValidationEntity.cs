@@ -1,0 +1,6 @@
+namespace SyreTor.Validation
+{
+	public interface ILegacyValidationEntity
+	{
+	}
+}
