@@ -1,0 +1,15 @@
+namespace SyreTor.Caching
+{
+  /// <summary>
+  /// A cache item whose object is set once, at construction.
+  /// </summary>
+  public class ImmutableCacheItem<T> : ICacheItem<T>
+  {
+    public T Item { get; }
+
+    public ImmutableCacheItem(T item)
+    {
+      this.Item = item;
+    }
+  }
+}
