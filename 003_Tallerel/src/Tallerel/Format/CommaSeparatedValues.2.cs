@@ -17,6 +17,7 @@ namespace Tallerel.Format
         /// Semicolon is the default because Excel on PC and Mac opens it directly.
         /// </summary>
         private const char DEFAULT_CSV_SEPARATOR = ';';
+        private const string LineSeparator = "\r\n";
         private readonly IEnumerable<T> _values;
         private readonly IList<PropertyInfo> _exportedProperties;
         private readonly string _separator;
@@ -93,7 +94,7 @@ namespace Tallerel.Format
 
             // The header row has no trailing separator, but every data row ends with one: "A;B"
             // then "1;2;".
-            sb.AppendLine(string.Join(_separator, headerColumns.ToArray()));
+            sb.Append(string.Join(_separator, headerColumns.ToArray())).Append(LineSeparator);
         }
 
         private void GenerateEntries(StringBuilder sb)
@@ -122,9 +123,8 @@ namespace Tallerel.Format
                 csvEntry.Append(CommaSeparatedValues.ToCsvValue(value, _separator));
                 csvEntry.Append(_separator);
             }
-            // AppendLine uses Environment.NewLine, "\r\n" on Windows, which matches how Parse
-            // splits lines.
-            sb.AppendLine(csvEntry.ToString());
+            // Rows end with "\r\n" on every platform, which matches how Parse splits lines.
+            sb.Append(csvEntry.ToString()).Append(LineSeparator);
         }
     }
 }
