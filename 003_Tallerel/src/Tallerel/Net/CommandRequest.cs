@@ -16,9 +16,12 @@ namespace Tallerel.Net
         {
             try
             {
-                var response = PerformRequest();
-
-                Result = new WebRequestResult(response);
+                // The response is closed here: a command reads nothing from it, and an open
+                // response holds its connection.
+                using (var response = PerformRequest())
+                {
+                    Result = new WebRequestResult(response);
+                }
             }
             catch (Exception exception)
             {

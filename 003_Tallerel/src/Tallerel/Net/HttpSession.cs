@@ -147,7 +147,7 @@ namespace Tallerel.Net
 
         protected QueryRequest<T> CreatePostRequest<T>(string url, HttpPostData data)
         {
-            var request = QueryRequest<T>.CreatPost<T>(SessionCookies, url, data, UserAgent, Credentials);
+            var request = QueryRequest<T>.CreatePost<T>(SessionCookies, url, data, UserAgent, Credentials);
             // Each request takes the session's retry count at creation; later changes do not
             // affect requests already made.
             request.MaxNumberOfRetries = MaxNumberOfRetries;
