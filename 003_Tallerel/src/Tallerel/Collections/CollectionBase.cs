@@ -22,7 +22,7 @@ namespace Tallerel.Collections
 
 		public virtual bool Contains(T item)
 		{
-			return Enumerable.Contains(this, item);
+			return this.Any(x => EqualityComparer<T>.Default.Equals(x, item));
 		}
 
 		public void CopyTo(T[] array, int arrayIndex)
