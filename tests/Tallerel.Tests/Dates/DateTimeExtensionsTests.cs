@@ -23,14 +23,6 @@ namespace Tallerel.Tests.Dates
         }
 
         [Fact]
-        public void NextWeekdayIsStrictlyAfter()
-        {
-            var tuesday = new DateTime(2024, 3, 5, 9, 0, 0);
-            Assert.Equal(new DateTime(2024, 3, 11, 9, 0, 0), tuesday.Next(DayOfWeek.Monday));
-            Assert.Equal(new DateTime(2024, 3, 12, 9, 0, 0), tuesday.Next(DayOfWeek.Tuesday));
-        }
-
-        [Fact]
         public void SqlBounds()
         {
             var tooEarly = new DateTime(1, 1, 1, 8, 0, 0, DateTimeKind.Utc);

@@ -48,9 +48,14 @@ namespace Tallerel.Tests.Recurrency
             };
         }
 
+        public static IEnumerable<object[]> AllPatterns()
+        {
+            return Patterns().Select(x => x.Take(3).ToArray());
+        }
+
         [Theory]
-        [MemberData(nameof(Patterns))]
-        public void GeneratesOccurrencesUpToACountOrAnEndDate(RecurrencePattern pattern, DateTime firstStart, DateTime[] expected, bool inferable)
+        [MemberData(nameof(AllPatterns))]
+        public void GeneratesOccurrencesUpToACountOrAnEndDate(RecurrencePattern pattern, DateTime firstStart, DateTime[] expected)
         {
             var occurrences = Create(pattern, firstStart, expected.Length).ToList();
             Assert.Equal(expected, occurrences.Select(x => x.Start).ToArray());
