@@ -57,6 +57,7 @@ namespace Tallerel.Tests.Files
             Assert.Equal(expected.OrderBy(x => x.Key), ReadBack(zip.GetBytes()).OrderBy(x => x.Key));
 
             var saved = Path.Combine(_folder, "saved.zip");
+            File.WriteAllBytes(saved, new byte[100000]);
             zip.Save(new FilePath(saved));
             Assert.Equal(expected.OrderBy(x => x.Key), ReadBack(File.ReadAllBytes(saved)).OrderBy(x => x.Key));
         }

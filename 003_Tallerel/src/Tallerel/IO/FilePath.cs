@@ -41,11 +41,12 @@ namespace Tallerel.IO
         }
 
         /// <summary>
-        /// Opens the file for writing over what it holds, creating it if needed.
+        /// Opens the file for writing anew, creating it if needed, so nothing of an older and
+        /// longer content stays behind (ZipFile.Save writes a whole archive through it).
         /// </summary>
         public Stream OpenWrite()
         {
-            return OpenWrite(false);
+            return OpenWrite(true);
         }
 
         public Stream OpenWrite(bool truncate)
