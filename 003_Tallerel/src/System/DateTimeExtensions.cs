@@ -46,10 +46,9 @@ namespace System
             if (value.Kind == DateTimeKind.Local)
                 value = value.ToUniversalTime();
 
-            // Unspecified values are treated as UTC. Math.Abs makes a future time read as past, so
-            // the "not yet" branch can never be reached.
+            // Unspecified values are treated as UTC. A future time gives a negative delta.
             var ts = new TimeSpan(DateTime.UtcNow.Ticks - value.Ticks);
-            var deltaSeconds = Math.Abs(ts.TotalSeconds);
+            var deltaSeconds = ts.TotalSeconds;
 
             if (deltaSeconds < 0d)
             {

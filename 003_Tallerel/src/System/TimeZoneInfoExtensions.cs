@@ -205,9 +205,13 @@ namespace System
                 result = result.Next(rule.DaylightTransitionStart.DayOfWeek);
             }
 
-            // Week 5 can run into the next month here, because it is not limited to the last such
-            // weekday.
             result = result.AddDays(7 * (rule.DaylightTransitionStart.Week - 1));
+
+            if (result.Month != rule.DaylightTransitionStart.Month)
+            {
+                // Week 5 means the last such weekday, which may be the fourth.
+                result = result.AddDays(-7);
+            }
 
             result = result.Add(rule.DaylightTransitionStart.TimeOfDay.TimeOfDay);
 

@@ -46,6 +46,14 @@ namespace Tallerel.Tests.Dates
         }
 
         [Fact]
+        public void FutureTimeIsNotYet()
+        {
+            var now = DateTime.UtcNow;
+            Assert.Equal("not yet", now.AddMinutes(10).PrintTimeAgo());
+            Assert.Equal("9 minutes ago", now.AddMinutes(-9).AddSeconds(-1).PrintTimeAgo());
+        }
+
+        [Fact]
         public void UserAndDatabaseTime()
         {
             var zone = TimeZoneInfo.CreateCustomTimeZone("Plus2", TimeSpan.FromHours(2), "Plus2", "Plus2");

@@ -59,6 +59,16 @@ namespace Tallerel.Tests.Dates
         }
 
         [Fact]
+        public void WeekFiveIsTheLastSuchWeekdayOfTheMonth()
+        {
+            var rule = TimeZoneInfo.AdjustmentRule.CreateAdjustmentRule(new DateTime(2000, 1, 1), new DateTime(2030, 12, 31), TimeSpan.FromHours(1),
+                TimeZoneInfo.TransitionTime.CreateFloatingDateRule(new DateTime(1, 1, 1, 2, 0, 0), 3, 5, DayOfWeek.Sunday),
+                TimeZoneInfo.TransitionTime.CreateFloatingDateRule(new DateTime(1, 1, 1, 3, 0, 0), 10, 5, DayOfWeek.Sunday));
+            Assert.Equal(new DateTime(2023, 3, 26, 2, 0, 0), rule.GetDaylightTimeZoneTransition(2023));
+            Assert.Equal(new DateTime(2024, 3, 31, 2, 0, 0), rule.GetDaylightTimeZoneTransition(2024));
+        }
+
+        [Fact]
         public void DisplayNames()
         {
             Assert.Equal("Plus Five", Plus5.SimpleDisplayName());
