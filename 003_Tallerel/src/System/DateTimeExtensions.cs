@@ -31,7 +31,7 @@ namespace System
             // sinceLastDay is the number of days from the last occurrence of the weekday back to
             // end, in the range 0 to 6.
             if (sinceLastDay < 0) sinceLastDay += 7;
-            if (remainder >= sinceLastDay) dayCount++;
+            if (remainder > sinceLastDay) dayCount++;
             return dayCount;
         }
 
@@ -293,9 +293,8 @@ namespace System
 
         public static DateTime NextQuarterHour(this DateTime dateTime)
         {
-            // An exact quarter still advances, except on the hour: 10:15 gives 10:15, while 10:00
-            // gives 10:15. A result of 60 rolls over to the next hour, and 23:50 becomes midnight
-            // of the next day.
+            // An exact quarter still advances: 10:15 gives 10:30, and 10:00 gives 10:15. A result
+            // of 60 rolls over to the next hour, and 23:50 becomes midnight of the next day.
             var minutes = GetNextQuarterHour(dateTime.TimeOfDay.Minutes);
             var timeSpan = new TimeSpan(dateTime.TimeOfDay.Hours, 0, 0).AddMinutes(minutes);
             return dateTime.Date.Add(timeSpan);
@@ -311,11 +310,11 @@ namespace System
         {
             if (minutes < 0 || minutes > 59)
                 throw new ArgumentException(@"Argument does not represent minutes");
-            if (minutes <= 15)
+            if (minutes < 15)
                 return 15; 
-            if (minutes <= 30)
+            if (minutes < 30)
                 return 30; 
-            if (minutes <= 45)
+            if (minutes < 45)
                 return 45; 
             return 60;
         }

@@ -46,6 +46,8 @@ namespace Tallerel
 
       // Abc Def [Xyz]
       string[] words = SplitNames(fullName);
+      if (words.Length == 0)
+        throw new FormatException();
 
       if (words.Length == 1)
       {

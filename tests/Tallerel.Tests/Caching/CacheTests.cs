@@ -173,6 +173,13 @@ namespace Tallerel.Tests.Caching
                 Assert.Equal(1, refresh.Value);
                 Assert.True(Eventually(() => refresh.Value == 2));
             }
+
+            var calls = 0;
+            using (var flaky = new Refresh<int>(() => ++calls == 1 ? throw new InvalidOperationException() : calls, TimeSpan.FromHours(1)))
+            {
+                Assert.Throws<InvalidOperationException>(() => flaky.Value);
+                Assert.Equal(2, flaky.Value);
+            }
         }
 
         [Fact]

@@ -17,9 +17,19 @@ namespace Tallerel.Tests.Dates
             Assert.Equal(new DateTime(2024, 3, 5, 10, 37, 0), time.RoundToNearestMinute());
             Assert.Equal(new DateTime(2024, 3, 5, 10, 45, 0), time.NextQuarterHour());
             Assert.Equal(new DateTime(2024, 3, 6, 0, 0, 0), new DateTime(2024, 3, 5, 23, 50, 0).NextQuarterHour());
+            Assert.Equal(new DateTime(2024, 3, 5, 10, 30, 0), new DateTime(2024, 3, 5, 10, 15, 30).NextQuarterHour());
             Assert.Equal(new DateTime(2024, 3, 5, 11, 0, 0), time.NextHour());
             Assert.Equal(new DateTime(2024, 3, 6, 0, 0, 0), new DateTime(2024, 3, 5, 23, 10, 0).NextHour());
             Assert.Throws<ArgumentOutOfRangeException>(() => time.RoundToLowestMinuteInterval(60));
+        }
+
+        [Fact]
+        public void CountsAWeekdayAfterTheStartUpToTheEnd()
+        {
+            var monday = new DateTime(2024, 1, 1);
+            Assert.Equal(2, DateTimeExtensions.CountDayOfWeekOccurrences(DayOfWeek.Sunday, monday, monday.AddDays(13)));
+            Assert.Equal(0, DateTimeExtensions.CountDayOfWeekOccurrences(DayOfWeek.Monday, monday, monday.AddDays(5)));
+            Assert.Equal(1, DateTimeExtensions.CountDayOfWeekOccurrences(DayOfWeek.Monday, monday, monday.AddDays(7)));
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Tallerel.Tests.Files
             Assert.Equal("Name;Seats;Tag\r\nOak;4;#quiet;\r\n\"Say \"\"hi\"\"; bye\";12;;\r\n", new CommaSeparatedValues<Row>(Rows).ToString());
             Assert.Equal("Seats;Name\r\n4;Oak;\r\n", new CommaSeparatedValues<Row>(Rows.Take(1), new System.Linq.Expressions.Expression<Func<Row, object>>[] { x => x.Seats, x => x.Name }).ToString());
             Assert.Equal("Name,Seats,Tag\r\nOak,4,#quiet,\r\n\"Say \"\"hi\"\"; bye\",12,,\r\n", new CommaSeparatedValues<Row>(Rows, ',').ToString());
+            Assert.Equal("Name;Seats;Tag\r\n\"two\nlines\";0;;\r\n", new CommaSeparatedValues<Row>(new[] { new Row { Name = "two\nlines" } }).ToString());
         }
 
         [Fact]

@@ -72,8 +72,8 @@ namespace Tallerel.Tests.Files
             File.WriteAllText(Path.Combine(source, "c.log"), "c");
 
             var zip = new ZipFile();
-            zip.ZipFiles("all.zip", source, @"\.log$");
-            var archive = Path.Combine(source, "all.zip");
+            zip.ZipFiles("all (1).zip", source, @"\.log$");
+            var archive = Path.Combine(source, "all (1).zip");
             Assert.Equal(new[] { "a.txt", "sub/b.txt" }, ReadBack(File.ReadAllBytes(archive)).Keys.OrderBy(x => x));
 
             var target = Path.Combine(_folder, "target");
@@ -85,6 +85,10 @@ namespace Tallerel.Tests.Files
         public class Settings
         {
             public string Room;
+        }
+
+        public class Unsaveable : Settings
+        {
         }
 
         [Fact]
@@ -99,6 +103,8 @@ namespace Tallerel.Tests.Files
                 storage.SaveStorage(new Settings { Room = "Oak" });
                 Assert.True(storage.StorageFileExists());
                 Assert.True(storage.IsCorrectType());
+                Assert.Equal("Oak", storage.LoadStorage().Room);
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => storage.SaveStorage(new Unsaveable()));
                 Assert.Equal("Oak", storage.LoadStorage().Room);
                 Assert.False(new BinaryStorage<string>(folderName, "settings.bin").IsCorrectType());
 

@@ -106,6 +106,17 @@ namespace Tallerel.Tests.Recurrency
         }
 
         [Fact]
+        public void InfersMonthlyPatternsAcrossAYearBoundary()
+        {
+            var november = new DateTime(2024, 11, 1, 9, 0, 0);
+            foreach (var pattern in new RecurrencePattern[] { new MonthlyNthRecurrencePattern(IntervalPeriod.Second, new DaySelection(DayOfWeek.Tuesday), 3), new MonthlyRecurrencePattern(15, 3) })
+            {
+                var instances = Starts(pattern, november, 4).Select(x => new RecurrenceInstance(x)).ToList();
+                Assert.Contains(RecurrencePattern.InferPattern(instances), x => x.Equals(pattern));
+            }
+        }
+
+        [Fact]
         public void InferenceOrderAndRefusals()
         {
             var weeklyOnMondays = Days("2024-01-01", "2024-01-08", "2024-01-15", "2024-01-22").Select(x => new RecurrenceInstance(x)).ToList();

@@ -25,14 +25,19 @@ namespace Tallerel.Tests.Security
             Assert.Throws<InvalidOperationException>(() => PasswordGenerator.RetrievePassword(password));
         }
 
-        [Fact]
-        public void StoredSha512PasswordReadsBack()
+        [Theory]
+        [InlineData(PasswordType.MD5)]
+        [InlineData(PasswordType.SHA512)]
+        public void StoredPasswordReadsBackWithItsType(PasswordType type)
         {
-            var stored = new Password("s3cret!", PasswordType.SHA512).StoredPassword;
-            var readBack = new Password(stored);
-            Assert.Equal(PasswordType.SHA512, readBack.Type);
+            var password = new Password("s3cret!", type);
+            var readBack = new Password(password.StoredPassword);
+            Assert.Equal(type, readBack.Type);
             Assert.True(readBack.Validate("s3cret!"));
             Assert.False(readBack.Validate("other"));
+
+            // A value stored as salt and hash alone is read as SHA512.
+            Assert.Equal(type == PasswordType.SHA512, new Password(password.Salt + password.EncryptedPassword).Validate("s3cret!"));
         }
 
         [Fact]
@@ -41,6 +46,7 @@ namespace Tallerel.Tests.Security
             var password = new Password("s3cret!", PasswordType.Hash);
             Assert.Equal("s3cret!", TallerelEncryption.Decrypt(password.EncryptedPassword));
             Assert.Equal("s3cret!", PasswordGenerator.RetrievePassword(password));
+            Assert.Equal("s3cret!", new Password(password.StoredPassword).OriginalPassword);
 
             var random = new Password(PasswordType.SHA256);
             Assert.Equal(10, random.OriginalPassword.Length);

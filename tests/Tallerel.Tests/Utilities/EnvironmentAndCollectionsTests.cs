@@ -91,11 +91,13 @@ namespace Tallerel.Tests.Utilities
             Assert.True(collection.Remove("B"));
             Assert.False(collection.Remove("x"));
             collection.Update(new[] { "c", "d" });
-            collection.Update(new[] { "c", "d" });
+            collection.Update(new[] { "C", "D" });
             Assert.Equal(new[] { "c", "d" }, collection);
             Assert.Equal(2, collection.Count);
             Assert.Contains("d", collection);
-            Assert.Equal(new[] { "+c -", "+ -B", "+d -a" }, changes);
+            collection.Clear();
+            Assert.Empty(collection);
+            Assert.Equal(new[] { "+c -", "+ -B", "+d -a", "+ -c,d" }, changes);
             Assert.Throws<ArgumentNullException>(() => new UpdateCollection<string>(null, StringComparer.Ordinal));
         }
 

@@ -76,8 +76,8 @@ namespace Tallerel.Tests.Utilities
                 queue.Enqueue("dropped");
                 queue.ThrowOnCapacityOverRun = true;
                 Assert.Throws<Exception>(() => queue.Enqueue("refused"));
-                gate.Set();
-                queue.Capacity = int.MaxValue;
+                // Dispose finds the queue full: its shutdown marker still goes in.
+                Task.Run(() => { Thread.Sleep(100); gate.Set(); });
                 queue.Dispose();
                 Assert.Equal(new[] { "first", "second" }, done);
             }
@@ -159,8 +159,10 @@ namespace Tallerel.Tests.Utilities
             recorder.Record(first);
             now = now.AddMinutes(6);
             recorder.Record(new Exception("second"));
-            Assert.Equal(new[] { "first", "second" }, recorder.GetRecords().Select(x => x.Exception.Message));
+            var taken = recorder.GetRecords();
+            Assert.Equal(new[] { "first", "second" }, taken.Select(x => x.Exception.Message));
             recorder.Record(new Exception("third"));
+            Assert.Equal(new[] { "first", "second" }, taken.Select(x => x.Exception.Message));
             Assert.Equal(new[] { "second", "third" }, recorder.GetRecords().Select(x => x.Exception.Message));
             now = now.AddMinutes(11);
             Assert.Empty(recorder.GetRecords());
@@ -186,6 +188,10 @@ namespace Tallerel.Tests.Utilities
             var args = new Ticked();
             Task.Run(() => Tick(this, args));
             Assert.Same(args, responder.GetEventArgs(5000));
+
+            var silent = Task.Run(() => TaskUtils.CaptureEvent<Ticked>().GetEventArgs(50));
+            Assert.Equal(0, Task.WaitAny(new Task[] { silent }, 5000));
+            Assert.IsType<TimeoutException>(silent.Exception.InnerException);
         }
 
         private class Resource : Tallerel.DisposableObject

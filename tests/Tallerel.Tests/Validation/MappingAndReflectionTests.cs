@@ -51,6 +51,10 @@ namespace Tallerel.Tests.Validation
             Assert.Equal(4, copy.Seats);
             Assert.Equal(source.Start, copy.Start);
             Assert.Null(copy.Attendees);
+
+            var special = BoundedContextMapper.Copy(new SpecialBooking { Subject = "Board", Note = "catering" });
+            Assert.Equal("Board", special.Subject);
+            Assert.Equal("catering", special.Note);
         }
 
         [Fact]
@@ -69,7 +73,7 @@ namespace Tallerel.Tests.Validation
             new PropertyMapping<Booking, BookingView>(typeof(Booking).GetProperty("Subject")).MapProperty(new Booking { Subject = "S" }, view);
             Assert.Equal("S", view.Subject);
 
-            Assert.Throws<ArgumentException>(() => new PropertyMapping<SpecialBooking, BookingView>(typeof(SpecialBooking).GetProperty("Subject")));
+            Assert.Throws<ArgumentException>(() => new PropertyMapping<Booking, BookingView>(typeof(SpecialBooking).GetProperty("Note")));
         }
 
         [Fact]

@@ -119,6 +119,10 @@ namespace Tallerel.Tests.Validation
                 Assert.Equal("Input cannot exceed 4 characters", (string)errors["Code"]);
                 Assert.Equal("Ok", errors["Name"].Value);
 
+                var whole = new Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResults();
+                whole.AddResult(new Microsoft.Practices.EnterpriseLibrary.Validation.ValidationResult("Not bookable", room, "", null, null));
+                Assert.Equal("Not bookable", (string)whole.ToErrorCollection<Room>()["Room."]);
+
                 Assert.Throws<MissingValidationMetaDataException>(() => EntLibValidation.Validate(new Desk()));
             }
         }

@@ -17,8 +17,7 @@ namespace SyreTor.Caching
     private readonly TimeSpan _cacheDuration;
 
     /// <summary>
-    /// Guarded by locking on itself in Get, Remove and Dispose; Update touches it without that
-    /// lock.
+    /// Guarded by locking on itself in Get, Update, Remove and Dispose.
     /// </summary>
     private readonly Dictionary<TKey, CacheItem> _cache = new Dictionary<TKey, CacheItem>();
 
@@ -110,14 +109,17 @@ namespace SyreTor.Caching
 
     public void Update(TKey key, TValue value)
     {
-      CacheItem c;
-      if (!this._cache.TryGetValue(key, out c))
+      lock (this._cache)
       {
-        c = new CacheItem(Update, _cacheDuration) { Item = value };
-        _cache[key] = c;
+        CacheItem c;
+        if (!this._cache.TryGetValue(key, out c))
+        {
+          c = new CacheItem(Update, _cacheDuration) { Item = value };
+          _cache[key] = c;
+        }
+        else
+          c.Item = value;
       }
-      else
-        c.Item = value;
     }
 
     /// <summary>
@@ -139,8 +141,9 @@ namespace SyreTor.Caching
         this._updater = updater;
         this._cacheDuration = cacheDuration;
         // An interval of 1 ms makes the first refresh run almost at once after creation; later
-        // runs use the cache duration.
-        this._timer = new System.Timers.Timer(1.0);
+        // runs use the cache duration. Each run is started again by the handler, so runs never
+        // overlap.
+        this._timer = new System.Timers.Timer(1.0) { AutoReset = false };
         this._timer.Elapsed += this.UpdateCachedItem;
         this._timer.Start();
       }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Tallerel.Threading;
 
 namespace SyreTor.Caching
@@ -42,8 +43,9 @@ namespace SyreTor.Caching
         // replaced.
         if (this._value != null && !this._value.IsValueCreated)
           return;
-        // Thread-safe Lazy, so the factory runs at most once per refresh.
-        this._value = new Lazy<T>(this._factory, true);
+        // Reads hold the lock, so the factory runs once per refresh; a factory that throws is
+        // not cached and runs again on the next read.
+        this._value = new Lazy<T>(this._factory, LazyThreadSafetyMode.PublicationOnly);
       }
     }
 

@@ -135,10 +135,9 @@ namespace SyreTor.Mapping
 		{
 			_sourcePropertyInfo = sourcePropertyInfo;
 
-			// GetProperties also returns inherited public properties, whose DeclaringType is the
-			// base class. Such a property is rejected here, so building the map throws for that
-			// FROM.
-			if (_sourcePropertyInfo.DeclaringType != typeof(FROM))
+			// GetProperties also returns inherited public properties, whose DeclaringType is a base
+			// class of FROM; those are accepted.
+			if (!_sourcePropertyInfo.DeclaringType.IsAssignableFrom(typeof(FROM)))
 				throw new ArgumentException("The property must be declared in the source type.");
 
 		}

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Reflection;
 
 namespace SyreTor.Reflection
@@ -10,7 +10,7 @@ namespace SyreTor.Reflection
 		/// One compiled getter per PropertyInfo, shared by all Property instances and built the
 		/// first time one is constructed.
 		/// </summary>
-		static readonly Dictionary<PropertyInfo, LateBoundPropertyAccess> MethodMap = new Dictionary<PropertyInfo, LateBoundPropertyAccess>();
+		static readonly ConcurrentDictionary<PropertyInfo, LateBoundPropertyAccess> MethodMap = new ConcurrentDictionary<PropertyInfo, LateBoundPropertyAccess>();
 
 		readonly PropertyInfo propertyInfo;
 

@@ -43,7 +43,7 @@ namespace SyreTor.Validation
 			return Tallerel.IoC.Resolve<IMapper>().MapDangerous(target, target.GetType(), metaType);
 		}
 
-		private static readonly Dictionary<Type, Type> metaDataMap = new Dictionary<Type, Type>();
+		private static readonly ConcurrentDictionary<Type, Type> metaDataMap = new ConcurrentDictionary<Type, Type>();
 
 		/// <summary>
 		/// Matches a type whose full name is the source full name plus "ValidationMetaData", so it

@@ -15,9 +15,9 @@ namespace SyreTor.Validation
 				// error.Property.
 				var key = typeof(T).Name + "." + result.Key;
 
-                    // Assumes every result key names a property on its target.
-                    PropertyInfo property = result.Target.GetType().GetProperty(result.Key);
-                    var value = property.GetValue(result.Target, null);
+                    // A key that names no property, such as a result for the whole object, has no value.
+                    PropertyInfo property = string.IsNullOrEmpty(result.Key) ? null : result.Target.GetType().GetProperty(result.Key);
+                    var value = property != null ? property.GetValue(result.Target, null) : null;
                     var error = new ValidationError
 				{
 					Property = key,

@@ -77,7 +77,17 @@ namespace Tallerel.Collections
 		///The <see cref="T:System.Collections.Generic.ICollection`1" /> is read-only. </exception>
 		public override void Clear()
 		{
+			var removed = _items.ToList();
 			_items.Clear();
+			var handler = Changed;
+			if (removed.Count > 0 && handler != null)
+			{
+				handler(this, new CollectionChangedEventArgs<T>
+				{
+					AddedItems = new T[] { },
+					RemovedItems = removed
+				});
+			}
 		}
 
 		///<summary>
@@ -144,7 +154,7 @@ namespace Tallerel.Collections
 			// Iterates over a copy because RemoveItem modifies _items during the loop.
 			foreach (var item in new List<T>(_items))
 			{
-				if (!updateItems.Contains(item))
+				if (!updateItems.Contains(item, _comparer))
 				{
 					removed.Add(item);
 					RemoveItem(item);

@@ -28,7 +28,10 @@ namespace Tallerel.Cryptography
         }
         public Password(string storedPassword)
         {
-            Type = PasswordType.SHA512;
+            // The type leads the stored value. A value that starts with its lower-case hex salt
+            // was stored without one, and is SHA512.
+            Type = char.IsUpper(storedPassword, 0) ? GetTypeFromPassword(storedPassword) : PasswordType.SHA512;
+            storedPassword = RemoveType(storedPassword, Type);
 
             switch (Type)
             {
@@ -80,7 +83,7 @@ namespace Tallerel.Cryptography
 
         public PasswordType Type { get; set; }
 
-        public string StoredPassword => Salt + EncryptedPassword;
+        public string StoredPassword => Type + Salt + EncryptedPassword;
 
         public bool Validate(string pass)
         {

@@ -135,9 +135,9 @@ namespace Tallerel.Format
             }
 
 
-            // A value with a quote or the separator is quoted and its quotes are doubled: a"b;c
-            // becomes "a""b;c".
-            if (csvValue.Contains("\"") || csvValue.Contains(separator))
+            // A value with a quote, the separator or a line break is quoted and its quotes are
+            // doubled: a"b;c becomes "a""b;c".
+            if (csvValue.Contains("\"") || csvValue.Contains(separator) || csvValue.Contains("\n") || csvValue.Contains("\r"))
             {
                 // Need to escape quotes by a preceding quote, otherwise excel complains about the csv
                 csvValue = csvValue.Replace("\"", "\"\"");

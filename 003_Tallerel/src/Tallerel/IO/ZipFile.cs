@@ -39,7 +39,7 @@ namespace Tallerel.IO
         {
             // Skips any path containing zipFileName, so the archive created inside sourceDirectory
             // is not packed into itself.
-            var fileFilterPattern = "^((?!" + zipFileName + ").)*$";
+            var fileFilterPattern = "^((?!" + System.Text.RegularExpressions.Regex.Escape(zipFileName) + ").)*$";
             if (!String.IsNullOrEmpty(excludeFilterPattern))
             {
                 // In FastZip's filter syntax, ";" separates filters and "-" marks an exclusion.

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Reflection;
 using System.Resources;
 using System.Globalization;
@@ -18,7 +18,7 @@ namespace Tallerel.Localization
 		/// dictionary.
 		/// </summary>
 		private static readonly object Lock = new object();
-		private readonly Dictionary<string, ResourceManager> ResourceManagers = new Dictionary<string, ResourceManager>();
+		private readonly ConcurrentDictionary<string, ResourceManager> ResourceManagers = new ConcurrentDictionary<string, ResourceManager>();
 
 		public string GetLocalizationResource(string classKey, string resourceKey, CultureInfo culture)
 		{

@@ -45,10 +45,10 @@ namespace Tallerel.Localization
             // Case changes use the invariant culture and happen before formatting, so argument
             // values keep their own case.
             if(format==ResourceFormat.Lower)
-                resource = resource.ToLowerInvariant();
+                resource = resource?.ToLowerInvariant();
 
             if(format==ResourceFormat.Upper)
-                resource = resource.ToUpperInvariant();
+                resource = resource?.ToUpperInvariant();
 
 		    try 
 			{

@@ -127,12 +127,14 @@ namespace Tallerel.Net
                   && (ex.Response as HttpWebResponse).StatusCode == HttpStatusCode.Unauthorized
                   && request.Address != request.RequestUri)
               {
+                  ex.Response.Close();
                   return Get(request.Address.ToString(), cookies);
               }
               if(retryAttempt < MaxNumberOfRetries && IsPotentiallyRecoverable(ex))
               {
                   // A short fixed pause before each retry; MaxNumberOfRetries of 3 adds at most
                   // about 300 ms of waiting.
+                  ex.Response?.Close();
                   Thread.Sleep(100);                  
                   return PerformRequest(requestBuilder, cookies, retryAttempt+1);
               }

@@ -67,15 +67,15 @@ namespace Tallerel.Net
 
         public override WebResponse GetResponse()
         {
-            if (_requestTransformer != null)
+            // A request whose stream was never asked for, such as a GET, has no body to transform.
+            if (_requestTransformer != null && _requestStream != null)
             {
-                // Relies on GetRequestStream having been called first; without a body written,
-                // _requestStream is null here.
                 var reader = new StreamReader(_requestStream);
                 var requestContent = _requestTransformer.TransformRequest(this, reader.ReadToEnd());
                 // The transformed body is re-encoded as UTF-8 whatever the original encoding of
                 // the request was.
                 _requestStream = new RequestStream(Encoding.UTF8.GetBytes(requestContent));
+                ContentLength = _requestStream.Length;
 
                 using (var baseStream = base.GetRequestStream())
                 {

@@ -189,11 +189,16 @@ namespace Tallerel.Processing
         /// </summary>
         public void Dispose()
         {
-            // Drops pending tasks. A task already dequeued still completes.
-            if (DiscardRemainingOnDispose)
-                m_Queue.Clear();
+            lock (locker)
+            {
+                // Drops pending tasks. A task already dequeued still completes.
+                if (DiscardRemainingOnDispose)
+                    m_Queue.Clear();
 
-            Enqueue(null);
+                // The marker goes in whatever the capacity, so the consumer always ends.
+                m_Queue.Enqueue(null);
+            }
+            m_WaitHandle.Set();
 
             // With JoinTimeout 5000, Dispose waits at most about 5 s. A longer wait is only
             // logged, and Dispose continues while the thread may still run.

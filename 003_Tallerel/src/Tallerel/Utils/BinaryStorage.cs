@@ -102,6 +102,10 @@ namespace Tallerel.Utils
                 IO.Directory.CreateDirectory(StorageFolderPath());
             }
             IFormatter formatter = new BinaryFormatter();
+            // Serialized before the file is opened, so an object that cannot be serialized throws
+            // and leaves the stored file as it was.
+            var buffer = new IO.MemoryStream();
+            formatter.Serialize(buffer, obj);
 
             IO.Stream stream;
             if (IO.File.Exists(AbsolutePath()))
@@ -114,7 +118,7 @@ namespace Tallerel.Utils
             }
             try
             {
-                formatter.Serialize(stream, obj);
+                buffer.WriteTo(stream);
             }
             catch (Exception)
             {

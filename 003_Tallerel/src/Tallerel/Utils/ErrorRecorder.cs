@@ -44,7 +44,7 @@ namespace Tallerel.Utils
             lock (_records)
             {
                 PruneStaleRecord();
-                return _records.AsReadOnly();
+                return _records.ToList().AsReadOnly();
             }
         }
 

@@ -51,7 +51,8 @@ namespace Tallerel.Utils
         public TEventArgs GetEventArgs(int millisecondsTimeout)
         {
             var task = EventTask;
-            task.Wait(millisecondsTimeout);
+            if (!task.Wait(millisecondsTimeout))
+                throw new TimeoutException();
             return task.Result;
         }
 
@@ -62,7 +63,7 @@ namespace Tallerel.Utils
 
         private void Handler(object sender, TEventArgs args)
         {
-            _tcs.SetResult(args);
+            _tcs.TrySetResult(args);
         }
     }
 }

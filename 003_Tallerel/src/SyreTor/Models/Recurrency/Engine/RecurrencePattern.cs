@@ -112,9 +112,8 @@ namespace SyreTor.Models.Recurrency.Engine
 
             private static RecurrencePattern InferAsMonthlyOrdinalRecurrence(List<RecurrenceInstance> instances)
             {
-                // Only month numbers are compared, so a gap that crosses a year boundary, such as
-                // Nov to Feb, gives 9 rather than 3.
-                var interval = Math.Abs(instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
+                // Months between the first two starts, counting the years: Nov to Feb gives 3.
+                var interval = Math.Abs((instances[0].LocalOriginalStart.Year - instances[1].LocalOriginalStart.Year) * 12 + instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
                 var daySelection = InferDaySelection(instances);
 
                 // A plain "any day" selection carries no ordinal meaning, so no ordinal pattern is
@@ -142,7 +141,7 @@ namespace SyreTor.Models.Recurrency.Engine
                 var day = instances[0].LocalOriginalStart.Day;
                 if (instances.All(x => x.LocalOriginalStart.Day == day))
                 {
-                    var interval = Math.Abs(instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
+                    var interval = Math.Abs((instances[0].LocalOriginalStart.Year - instances[1].LocalOriginalStart.Year) * 12 + instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
 
                     var pattern = new MonthlyRecurrencePattern(day, interval);
                     if (TestPattern(pattern, instances))
