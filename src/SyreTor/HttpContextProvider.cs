@@ -3,7 +3,7 @@ using System.Web;
 namespace SyreTor
 {
 	/// <summary>
-	/// Wraps HttpConcext.Current in a testable wrapper.
+	/// Wraps HttpContext.Current in a testable wrapper.
 	/// </summary>
 	public class HttpContextProvider : IHttpContextProvider
 	{

@@ -113,9 +113,7 @@ namespace System
                 minutes = "0" + minutes;
             }
 
-            // ReSharper disable once RedundantStringFormatCall
-            var timeValue = hours + string.Format("") + minutes;
-            return timeValue;
+            return hours + minutes;
         }
 
         public static string ToRfc3329TimeStamp(this DateTime utc)

@@ -237,11 +237,10 @@ namespace System
 
         private static TimeSpan GetTimeZoneDiff(TimeZoneInfo firstTimeZoneInfo, TimeZoneInfo secondTimeZoneInfo)
         {
-            var Now = SystemTime.UtcNow();
-            var time1 = TimeZoneInfo.ConvertTimeFromUtc(Now, firstTimeZoneInfo);
-            var time2 = TimeZoneInfo.ConvertTimeFromUtc(Now, secondTimeZoneInfo);
-            TimeSpan differenceTwo = time1 - time2;
-            return differenceTwo;
+            var utcNow = SystemTime.UtcNow();
+            var time1 = TimeZoneInfo.ConvertTimeFromUtc(utcNow, firstTimeZoneInfo);
+            var time2 = TimeZoneInfo.ConvertTimeFromUtc(utcNow, secondTimeZoneInfo);
+            return time1 - time2;
         }
     }
 }

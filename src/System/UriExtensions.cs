@@ -24,7 +24,7 @@ namespace System
 
         public static bool Contains(this Uri uri, string comparand, string orComparand)
         {
-            return Contains(uri, comparand.ToString()) || Contains(uri, orComparand.ToString());
+            return Contains(uri, comparand) || Contains(uri, orComparand);
         }
 
         public static bool IsHostIpAddress(this Uri uri)

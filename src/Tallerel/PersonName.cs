@@ -37,11 +37,11 @@ namespace Tallerel
         throw new FormatException();
 
       // remove the anything after '/' and consider the first part the name.
-      int backSlashCharIndex = fullName.IndexOf('/');
+      int slashCharIndex = fullName.IndexOf('/');
       // A '/' at index 0 is not treated as a separator; the text is kept as it is.
-      if (backSlashCharIndex > 0)
+      if (slashCharIndex > 0)
       {
-        fullName = fullName.Substring(0, backSlashCharIndex);
+        fullName = fullName.Substring(0, slashCharIndex);
       }
 
       // Abc Def [Xyz]

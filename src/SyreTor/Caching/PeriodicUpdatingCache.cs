@@ -55,7 +55,6 @@ namespace SyreTor.Caching
       }
     }
 
-    // implementation to IDisposable
     #region Implementation of IDisposable
 
     public void Dispose()

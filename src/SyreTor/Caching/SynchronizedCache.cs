@@ -96,7 +96,6 @@ namespace SyreTor.Caching
       return Lock.Read(cache => cache.TotalCount());
     }
 
-    // implementation to ISynchronizable<ICache>
     #region Implementation of ISynchronizable
 
     public ISynchronizableLock<ICache> Lock

@@ -36,14 +36,12 @@ namespace SyreTor.Reflection
 			return null;
 		}
 
-		public static LateBoundPropertyAccess Create(PropertyInfo method)
+		public static LateBoundPropertyAccess Create(PropertyInfo property)
 		{
 			var target = Expression.Parameter(typeof(object), "target");
-			var arguments = Expression.Parameter(typeof(object[]), "arguments");
 
-			// The arguments parameter is unused because a getter takes only the target. Value-type
-			// results are boxed.
-			return Expression.Lambda<LateBoundPropertyAccess>(Expression.Convert(Expression.MakeMemberAccess(Expression.Convert(target, method.DeclaringType), method), typeof(object)), target).Compile();
+			// A getter takes only the target. Value-type results are boxed.
+			return Expression.Lambda<LateBoundPropertyAccess>(Expression.Convert(Expression.MakeMemberAccess(Expression.Convert(target, property.DeclaringType), property), typeof(object)), target).Compile();
 		}
 
 		private static Expression[] CreateParameterExpressions(MethodInfo method, Expression argumentsParameter)
@@ -52,9 +50,7 @@ namespace SyreTor.Reflection
 
 			// arguments[i] is converted to parameter i's type. A short array or a wrong type fails
 			// only when the delegate is invoked.
-			Expression[] parameter = parameters.Select((p, i) => Expression.Convert(Expression.ArrayIndex(argumentsParameter, Expression.Constant(i)), p.ParameterType)).ToArray();
-
-			return parameter;
+			return parameters.Select((p, i) => Expression.Convert(Expression.ArrayIndex(argumentsParameter, Expression.Constant(i)), p.ParameterType)).ToArray();
 		}
 	}
 }

@@ -63,7 +63,7 @@ namespace SyreTor.Validation
 					.Select(a => a.type)
 					.FirstOrDefault();
 
-				if (metaType != null) metaDataMap[sourceType] = (Type)metaType;
+				if (metaType != null) metaDataMap[sourceType] = metaType;
 			}
 
 			if (metaDataMap.ContainsKey(sourceType)) return metaDataMap[sourceType];

@@ -85,9 +85,9 @@ namespace SyreTor.Validation
 	  
 	  public void Add(ValidationErrorCollection<T> collection, bool overwriteExistingValues)
 	  {
-         foreach (ValidationError se in collection.GetEnumerator())
+         foreach (ValidationError validationError in collection.GetEnumerator())
          {
-            Add(se, overwriteExistingValues);  
+            Add(validationError, overwriteExistingValues);  
          }
       }
 
@@ -132,9 +132,9 @@ namespace SyreTor.Validation
       /// </summary>
       public IEnumerable<ValidationError> GetEnumerator()
       {
-         foreach (ValidationError se in m_ErrorCollection.Values)
+         foreach (ValidationError validationError in m_ErrorCollection.Values)
          {
-            yield return se;  
+            yield return validationError;  
          }
       }
    }

@@ -72,9 +72,7 @@ namespace Tallerel.Cryptography {
             public static byte[] GetCertificateForBytes(byte[] pfx, string password)
             {
                 var p12 = new PKCS12(pfx, password);
-                var cert = p12.GetCertificate(GetAttributes());
-                var bytes = cert.RawData;
-                return bytes;
+                return p12.GetCertificate(GetAttributes()).RawData;
             }
         }
 
@@ -84,9 +82,7 @@ namespace Tallerel.Cryptography {
             var pfx = PfxGenerator.GeneratePfx(name, password, expiry, 2048);
 
             //  And load it in to a System.Security.Cryptography.X509Certificates.X509Certificate2
-            var cert = new X509Certificate2(pfx, password, flags);
-
-            return cert;
+            return new X509Certificate2(pfx, password, flags);
         }
 
         public static byte[] GetPublicCertificateBytes(X509Certificate2 certificate, string password)

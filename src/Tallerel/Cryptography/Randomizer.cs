@@ -10,15 +10,13 @@ namespace Tallerel.Cryptography {
             return RandomSentence(words, 1, maxWordLength);
         }
         public string RandomSentence(int words, int minWordLength, int maxWordLength) {
-            var minWordLen = minWordLength;
-            var maxWordLen = maxWordLength;
             var seed = (int)DateTime.Now.Ticks;
             var sentenceBuilder = new StringBuilder();
             var sentenceSeed = words;
 
             for (var i = 0; i < words; i++) {
                 seed /= 1 + sentenceSeed;
-                sentenceSeed = new Random(seed).Next(minWordLen, maxWordLen);
+                sentenceSeed = new Random(seed).Next(minWordLength, maxWordLength);
 
                 sentenceBuilder.Append(" " + RandomString(sentenceSeed));
             }

@@ -2,6 +2,7 @@ namespace Tallerel.IO
 {
     using System.IO;
     using ICSharpCode.SharpZipLib.Zip;
+    using ICSharpCode.SharpZipLib.Zip.Compression;
 
     /// <summary>
     /// One shared entry factory serves all archives.
@@ -12,7 +13,7 @@ namespace Tallerel.IO
 
         public static void SetBestSpeedCompressionLevel(this ZipOutputStream zipStream)
         {
-            zipStream.SetLevel(1);
+            zipStream.SetLevel(Deflater.BEST_SPEED);
         }
 
         public static void AddFilesToFolder(this ZipOutputStream zipStream, string folder, System.Collections.Generic.IEnumerable<FilePath> files)

@@ -116,8 +116,7 @@ namespace Tallerel.Net
             HttpWebRequest request = requestBuilder();
             try
             {
-                var response = (HttpWebResponse)request.GetResponse();
-                return response;
+                return (HttpWebResponse)request.GetResponse();
             }
             catch (WebException ex)
             {

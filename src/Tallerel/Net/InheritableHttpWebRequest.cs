@@ -29,7 +29,7 @@ namespace Tallerel.Net
                 if (!RegisteredPrefixes.TryGetValue(prefix, out expectedType))
                 {
                     RegisteredPrefixes[prefix] = typeof(T);
-                    ok = RegisterPrefix(prefix, new InteritableHttpWebRequestCreator<T>());
+                    ok = RegisterPrefix(prefix, new InheritableHttpWebRequestCreator<T>());
                 }
                 else if (expectedType != typeof(T))
                 {
@@ -76,7 +76,7 @@ namespace Tallerel.Net
             info.AddValue("_Pipelined", true);
             info.AddValue("_AllowAutoRedirect", true);
             info.AddValue("_AllowWriteStreamBuffering", true);
-            info.AddValue("_HttpWriteMode", (int)0);
+            info.AddValue("_HttpWriteMode", 0);
             info.AddValue("_MaximumAllowedRedirections", 50);
             info.AddValue("_AutoRedirects", 0);
             info.AddValue("_Timeout", 100000);
@@ -92,7 +92,7 @@ namespace Tallerel.Net
             return info;
         }
 
-        class InteritableHttpWebRequestCreator<T> : IWebRequestCreate where T : InheritableHttpWebRequest
+        class InheritableHttpWebRequestCreator<T> : IWebRequestCreate where T : InheritableHttpWebRequest
         {
             WebRequest IWebRequestCreate.Create(Uri uri)
             {

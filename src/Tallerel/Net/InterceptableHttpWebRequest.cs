@@ -111,28 +111,28 @@ namespace Tallerel.Net
             }
 
             responseContent = _responseTransformer.TransformResponse(response, responseContent);
-            var stream0 = new MemoryStream(Encoding.UTF8.GetBytes(responseContent));
-            MemoryStream stream1 = new MemoryStream();
+            var contentStream = new MemoryStream(Encoding.UTF8.GetBytes(responseContent));
+            MemoryStream encodedStream = new MemoryStream();
             if(response.ContentEncoding.ToLower().Contains("gzip"))
             {
-                using (var gzip = new GZipStream(stream1,CompressionMode.Compress))
+                using (var gzip = new GZipStream(encodedStream,CompressionMode.Compress))
                 {
-                    stream0.CopyTo(gzip);
+                    contentStream.CopyTo(gzip);
                 }
             }
             else if(response.ContentEncoding.ToLower().Contains("deflate"))
             {
-                using (var deflate = new DeflateStream(stream1, CompressionMode.Compress))
+                using (var deflate = new DeflateStream(encodedStream, CompressionMode.Compress))
                 {
-                    stream0.CopyTo(deflate);
+                    contentStream.CopyTo(deflate);
                 }
             }
             else
             {
-                stream1 = stream0;
+                encodedStream = contentStream;
             }
 
-            var stream = new MemoryStream(stream1.ToArray());
+            var stream = new MemoryStream(encodedStream.ToArray());
             // The response's private stream and length are swapped by reflection so callers read
             // the transformed body as if it came from the wire.
             typeof(HttpWebResponse).GetField("m_ConnectStream", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(response, stream);

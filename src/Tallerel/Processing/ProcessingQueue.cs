@@ -106,7 +106,7 @@ namespace Tallerel.Processing
         /// <summary>
         /// Enqueue the specified processor item.
         /// </summary>
-        public void Enqueue(T ce)
+        public void Enqueue(T task)
         {
             lock (locker)
             {
@@ -120,7 +120,7 @@ namespace Tallerel.Processing
                 else
                 {
                     
-                    m_Queue.Enqueue(ce);   
+                    m_Queue.Enqueue(task);   
                 }
                 
             }

@@ -63,7 +63,7 @@ namespace Tallerel.Security
                     return false;
                 }
 
-                var payload = Serializer.JsonDeserialize<Dictionary<string, object>>((Encoding.UTF8.GetString(ConvertFromBase64UrlString(parts[1]))));
+                var payload = Serializer.JsonDeserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(ConvertFromBase64UrlString(parts[1])));
 
                 jwt = new JsonWebToken
                           {
@@ -83,8 +83,7 @@ namespace Tallerel.Security
 
         private static byte[] ConvertFromBase64UrlString(string str)
         {
-            string s = str;
-            s = s.Replace('-', '+').Replace('_', '/');
+            string s = str.Replace('-', '+').Replace('_', '/');
             // Base64url drops padding, so it is restored from the length mod 4. Length 6 gets "=="
             // and length 7 gets "=". A remainder of 1 cannot be valid and FromBase64String throws,
             // which TryParse reports as false.

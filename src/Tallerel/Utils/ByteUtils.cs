@@ -39,8 +39,7 @@ namespace Tallerel.Utils
             var returnBytes = new byte[hex.Length/2];
             for (var i = 0; i < hex.Length/2; i++)
             {
-                var currentBytes = byte.Parse(hex.Substring(i*2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-                returnBytes[i] = currentBytes;
+                returnBytes[i] = byte.Parse(hex.Substring(i*2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             }
             return returnBytes;
         }

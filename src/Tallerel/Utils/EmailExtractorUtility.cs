@@ -60,7 +60,7 @@ namespace Tallerel.Utils
                 string host = address.Host.ToLower();
 
                 //adjust for .co.uk, .org.uk domains
-                var matched = SLDList.Where(fl => host.EndsWith(fl.ToLower().ToString())).ToArray();
+                var matched = SLDList.Where(sld => host.EndsWith(sld.ToLower())).ToArray();
 
                 if (matched.Length > 0)
                     host = host.Replace(matched[0], ".sld-replace");

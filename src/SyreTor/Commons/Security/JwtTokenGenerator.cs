@@ -72,9 +72,7 @@ namespace SyreTor.Commons.Security
             };
 
             SecurityToken securityToken;
-            var principal = tokenHandler.ValidateToken(token, validationParameters, out securityToken);
-
-            return principal;
+            return tokenHandler.ValidateToken(token, validationParameters, out securityToken);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace SyreTor.Models.Recurrency.Fluent
     /// </summary>
     public interface IRecurrenceBoundsSpecifier
     {
-        IOccurenceGenerator Create(int num);
+        IOccurenceGenerator Create(int numberOfOccurrences);
         IOccurenceGenerator2 Until(DateTime recurrenceEnd);
     }
 }
