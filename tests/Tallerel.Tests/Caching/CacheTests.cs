@@ -151,7 +151,9 @@ namespace Tallerel.Tests.Caching
         {
             using (var cache = new Counters())
             {
-                Assert.Equal("a-initial", cache.Get("a"));
+                // The first refresh runs about 1 ms after the item is made, so even the first read
+                // may already see an update of the initial value.
+                Assert.StartsWith("a-", cache.Get("a"));
                 Assert.True(Eventually(() => cache.Updates >= 2));
                 Assert.StartsWith("a-update", cache.Get("a"));
                 Assert.True(cache.Remove("a"));
