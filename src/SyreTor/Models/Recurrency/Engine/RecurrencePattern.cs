@@ -112,8 +112,7 @@ namespace SyreTor.Models.Recurrency.Engine
 
             private static RecurrencePattern InferAsMonthlyOrdinalRecurrence(List<RecurrenceInstance> instances)
             {
-                // Months between the first two starts, counting the years: Nov to Feb gives 3.
-                var interval = Math.Abs((instances[0].LocalOriginalStart.Year - instances[1].LocalOriginalStart.Year) * 12 + instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
+                var interval = GetMonthInterval(instances);
                 var daySelection = InferDaySelection(instances);
 
                 // A plain "any day" selection carries no ordinal meaning, so no ordinal pattern is
@@ -141,7 +140,7 @@ namespace SyreTor.Models.Recurrency.Engine
                 var day = instances[0].LocalOriginalStart.Day;
                 if (instances.All(x => x.LocalOriginalStart.Day == day))
                 {
-                    var interval = Math.Abs((instances[0].LocalOriginalStart.Year - instances[1].LocalOriginalStart.Year) * 12 + instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
+                    var interval = GetMonthInterval(instances);
 
                     var pattern = new MonthlyRecurrencePattern(day, interval);
                     if (TestPattern(pattern, instances))
@@ -224,6 +223,14 @@ namespace SyreTor.Models.Recurrency.Engine
                     }
                 }
                 return null;
+            }
+
+            /// <summary>
+            /// Months between the first two starts, counting the years: Nov to Feb gives 3.
+            /// </summary>
+            private static int GetMonthInterval(List<RecurrenceInstance> instances)
+            {
+                return Math.Abs((instances[0].LocalOriginalStart.Year - instances[1].LocalOriginalStart.Year) * 12 + instances[0].LocalOriginalStart.Month - instances[1].LocalOriginalStart.Month);
             }
 
             /// <summary>
